@@ -72,6 +72,9 @@ public class GameTests
     }
 
     [Fact]
+    public void LeanTurnsAimingOff() => Shows("fov 80, ADS False", "E, Mouse1");
+
+    [Fact]
     public void ShootOncePerPressAndMiss()
     {
         Shows("other player 45", "Mouse0", "Mouse0", "Mouse X=0.9", "Mouse0");

@@ -26,6 +26,7 @@ public class WeaponSystem : MonoBehaviour
     {
         if (parentnetworkidentity.isLocalPlayer == true)
         {
+            Leaning();
             ADS();
 
             int previousSelectedWeapon = selectedWeapon;
