@@ -13,6 +13,14 @@ public class GameTests
     static void Shows(string expected, params string[] lines) => Assert.Contains(expected, lines.Aggregate("", (_, line) => Frame(line)));
 
     [Fact]
+    public void LaserToggle()
+    {
+        Menu();
+        Assert.EndsWith("Laser False, laser shown False", Control("laser off"));
+        Assert.EndsWith("Laser True, laser shown True", Control("laser on"));
+    }
+
+    [Fact]
     public void Play()
     {
         Menu();

@@ -14,5 +14,7 @@ public class WeaponCustomization : MonoBehaviour
     }
     public void EnableLaser(bool redDotSight)
     {
+        Laser = redDotSight;
+        LaserObj.SetActive(redDotSight);
     }
 }
