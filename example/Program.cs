@@ -31,15 +31,14 @@ public static class Game
         {
             menu.EnableLaser(line == "laser on");
         }
-        var scene = SceneManager.GetActiveScene().name;
-        if (scene == "Lobby")
+        if (SceneManager.GetActiveScene().name == "Lobby")
         {
             Make(null, new(0, -0.5f, 0), new(40, 1, 40));
             Make(null, new(10, 0, 0), new(6, 1, 6)).transform.localRotation = Quaternion.Euler(-20, 0, 0);
             local = Player(true, 0);
             remote = Player(false, 5);
         }
-        return $"scene {scene}, Laser {menu.Laser}, laser shown {laser.activeSelf}";
+        return $"scene {SceneManager.GetActiveScene().name}, Laser {menu.Laser}, laser shown {laser.activeSelf}";
     }
 
     static GameObject Player(bool isLocalPlayer, float z)

@@ -50,7 +50,8 @@ public record struct Vector3(float x, float y, float z)
 
     public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
     {
-        float angle = Angle(a, b) * Quaternion.Radian, length = a.n.Length() + (b.n.Length() - a.n.Length()) * t;
+        t = Math.Clamp(t, 0, 1);
+        float angle = Angle(a, b) * Quaternion.Radian, length = Mathf.Lerp(a.n.Length(), b.n.Length(), t);
         var turned = N.Vector3.Normalize(a) * MathF.Sin((1 - t) * angle) + N.Vector3.Normalize(b) * MathF.Sin(t * angle);
         return angle > 1e-4f ? turned / MathF.Sin(angle) * length : N.Vector3.Lerp(a, b, t);
     }
