@@ -86,20 +86,16 @@ public static class Game
     {
         Input.held.Clear();
         Input.axes.Clear();
-        foreach (var word in line.Split(',', StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries))
+        foreach (var word in line.Split(',', StringSplitOptions.TrimEntries))
         {
             var axis = word.Split('=');
-            if (axis[0] is "Horizontal" or "Vertical" or "Mouse X" or "Mouse Y" or "Mouse ScrollWheel" && float.TryParse(axis[^1], out var value))
+            if (float.TryParse(axis[^1], out var value))
             {
                 Input.axes[axis[0]] = value;
             }
             else if (Enum.TryParse(word, out KeyCode key))
             {
                 Input.held.Add(key);
-            }
-            else
-            {
-                Console.WriteLine($"no input named {word}");
             }
         }
         MonoBehaviour.RunFrame();
