@@ -80,7 +80,11 @@ public class GameTests
     }
 
     [Fact]
-    public void LeanTurnsAimingOff() => Shows("fov 80, ADS False", "E, Mouse1");
+    public void LeanTurnsAimingOff()
+    {
+        Shows("(0.5, -0.3, 0.6), fov 80, ADS False", "E, Mouse1");
+        Shows("(-0.2, -0.3, 0.6)", "A");
+    }
 
     [Fact]
     public void ShootOncePerPressAndMiss()

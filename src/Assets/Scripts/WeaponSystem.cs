@@ -103,7 +103,10 @@ public class WeaponSystem : MonoBehaviour
         {
             cam.fieldOfView = Mathf.Lerp(60, 80, 1);
             animator.SetBool("ADS", false);
-            transform.GetChild(selectedWeapon).localPosition = Vector3.Slerp(ADSWeaponPosition, defaultWeaponPosition, lerpSpeed);
+            if (!isLeaning)
+            {
+                transform.GetChild(selectedWeapon).localPosition = Vector3.Slerp(ADSWeaponPosition, defaultWeaponPosition, lerpSpeed);
+            }
         }
 
     }
@@ -128,7 +131,7 @@ public class WeaponSystem : MonoBehaviour
             transform.GetChild(selectedWeapon).localPosition = Vector3.Slerp(defaultWeaponPosition, LeaningRightPos, lerpSpeed);
             isLeaning = true;
         }
-        else
+        else if (!isLeaning)
         {
             transform.GetChild(selectedWeapon).localPosition = Vector3.Slerp(LeaningRightPos, defaultWeaponPosition, lerpSpeed);
             isLeaning = false;
@@ -140,7 +143,7 @@ public class WeaponSystem : MonoBehaviour
             transform.GetChild(selectedWeapon).localPosition = Vector3.Slerp(defaultWeaponPosition, LeaningLeftADSPos, lerpSpeed);
             isLeaning = true;
         }
-        else
+        else if (!isLeaning)
         {
             transform.GetChild(selectedWeapon).localPosition = Vector3.Slerp(LeaningLeftADSPos, defaultWeaponPosition, lerpSpeed);
             isLeaning = false;
@@ -152,7 +155,7 @@ public class WeaponSystem : MonoBehaviour
             transform.GetChild(selectedWeapon).localPosition = Vector3.Slerp(defaultWeaponPosition, LeaningRightADSPos, lerpSpeed);
             isLeaning = true;
         }
-        else
+        else if (!isLeaning)
         {
             transform.GetChild(selectedWeapon).localPosition = Vector3.Slerp(LeaningRightADSPos, defaultWeaponPosition, lerpSpeed);
             isLeaning = false;
