@@ -22,7 +22,10 @@ public class HealthSystem : NetworkBehaviour
     [Command(requiresAuthority =false)]
     public void CmdSendHealthRpc(int damage)
     {
-        health -= damage;
+        if (damage > 0)
+        {
+            health -= damage;
+        }
         RpcUpdateHealth(health);
     }
     [ClientRpc]
