@@ -24,7 +24,7 @@ public class WeaponSystem : MonoBehaviour
     }
     void Update()
     {
-        if (parentnetworkidentity.isLocalPlayer == true)
+        if (parentnetworkidentity.isLocalPlayer)
         {
             Leaning();
             ADS();
@@ -112,7 +112,6 @@ public class WeaponSystem : MonoBehaviour
     }
     void Leaning()
     {
-        var currentRotation = transform.localRotation;
         //left
         if (Input.GetKey(KeyCode.A))
         {
