@@ -16,15 +16,15 @@ public class WeaponSystem : MonoBehaviour
     public int selectedWeapon = 0;
     RaycastHit playerHit;
     [SerializeField] LayerMask layermask;
-    NetworkBehaviour parentnetworkidentity;
+    NetworkBehaviour parentNetworkBehaviour;
     void Start()
     {
         WeaponSwitch();
-        parentnetworkidentity = GetComponentInParent<NetworkBehaviour>();
+        parentNetworkBehaviour = GetComponentInParent<NetworkBehaviour>();
     }
     void Update()
     {
-        if (parentnetworkidentity.isLocalPlayer)
+        if (parentNetworkBehaviour.isLocalPlayer)
         {
             Leaning();
             ADS();
@@ -60,7 +60,7 @@ public class WeaponSystem : MonoBehaviour
 
             if (Input.GetMouseButtonDown(0))
             {
-                CmdShoot();
+                Shoot();
             }
         }
     }
@@ -82,7 +82,7 @@ public class WeaponSystem : MonoBehaviour
         }
     }
 
-    void CmdShoot()
+    void Shoot()
     {
         if (Physics.Raycast(cam.transform.position, cam.transform.forward, out playerHit, Mathf.Infinity, layermask))
         {
