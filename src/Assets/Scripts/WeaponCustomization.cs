@@ -12,9 +12,9 @@ public class WeaponCustomization : MonoBehaviour
     {
         SceneManager.LoadScene("Lobby");
     }
-    public void EnableLaser(bool redDotSight)
+    public void EnableLaser(bool enable)
     {
-        Laser = redDotSight;
-        LaserObj.SetActive(redDotSight);
+        Laser = enable;
+        LaserObj.SetActive(enable);
     }
 }
